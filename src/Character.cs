@@ -142,6 +142,7 @@ public class Character : MonoBehaviour {
 		/// </summary>
 		public void Movement() {
 		int hor = 0;
+			int lastDir = dir;
 			if ( Input.GetKey( KeyCode.D ) ) {
 				dir = 1;
 				hor = 1;
@@ -155,7 +156,7 @@ public class Character : MonoBehaviour {
 
 			// When the input differs from the last facing (including no input), horizontal
 			// velocity is zeroed so reversing has no slide.
-			if ( hor != dir ) {
+			if ( hor != lastDir ) {
 				parent.rigidbody2D.velocity = new Vector2( 0, newVel.y );
 			}
 
