@@ -101,8 +101,11 @@ namespace UnityEngine {
 				t.position.x += body.velocity.x * dt;
 				t.position.y += body.velocity.y * dt;
 				BoxCollider2D own = body.GetComponent<BoxCollider2D>();
+				if( own is null || own.isTrigger ) {
+					continue;
+				}
 				foreach( BoxCollider2D wall in boxes ) {
-					if( own is null || own.isTrigger || wall.isTrigger || !( wall.rigidbody2D is null ) ) {
+					if( wall.isTrigger || !( wall.rigidbody2D is null ) ) {
 						continue;
 					}
 					Vector2 depth = Overlap( own, wall );
@@ -124,7 +127,11 @@ namespace UnityEngine {
 				for( int j = i + 1; j < boxes.Count; j++ ) {
 					BoxCollider2D a = boxes[i], b = boxes[j];
 					Vector2 depth = Overlap( a, b );
-					if( a.rigidbody2D is null && b.rigidbody2D is null || depth.x < -0.001f || depth.y < -0.001f || !now.Add( (a, b) ) || touching.Contains( (a, b) ) ) {
+					if( a.rigidbody2D is null && b.rigidbody2D is null || depth.x < -0.001f || depth.y < -0.001f ) {
+						continue;
+					}
+					now.Add( (a, b) );
+					if( touching.Contains( (a, b) ) ) {
 						continue;
 					}
 					if( a.isTrigger || b.isTrigger ) {
