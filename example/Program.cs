@@ -198,10 +198,11 @@ public static class Program {
 		return o;
 	}
 
-	static void Box( GameObject o, float width, float height, float offsetY ) {
+	static BoxCollider2D Box( GameObject o, float width, float height, float offsetY ) {
 		BoxCollider2D box = o.AddComponent<BoxCollider2D>();
 		box.size = new Vector2( width, height );
 		box.offset = new Vector2( 0, offsetY );
+		return box;
 	}
 
 	static void Monster( string name, float x, e_emotion mood ) {
@@ -219,8 +220,7 @@ public static class Program {
 
 	static void Pickup( string name, float x, PowerUp.e_powerType type ) {
 		GameObject o = Make( name, x, 0.3f, 0 );
-		Box( o, 0.3f, 0.3f, 0 );
-		o.GetComponent<BoxCollider2D>().isTrigger = true;
+		Box( o, 0.3f, 0.3f, 0 ).isTrigger = true;
 		o.AddComponent<PowerUp>().type = type;
 	}
 
