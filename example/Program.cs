@@ -98,12 +98,12 @@ public static class Program {
 			MonsterAI monster = o.GetComponent<MonsterAI>();
 			GUI hud = o.GetComponent<GUI>();
 			if( c ) {
-				lines.Add( "player at " + At( o ) + ", clip " + o.GetComponent<Animator>().clip + ", mood " + c.currentAttack?.emotion + ", lives " + c.Lives + ", ammo " + c.Ammo.ToString( "0.00" ) + ( c.isFiring ? ", firing a beam " + ( c.atkObj.transform.localScale.x / c.scaleMultiplier ).ToString( "0.00" ) + " long" : "" ) );
+				lines.Add( "player at " + At( o ) + ", clip " + o.GetComponent<Animator>().clip + ", mood " + c.currentAttack?.emotion + ", lives " + c.Lives + ", ammo " + c.Ammo.ToString( "0.00" ) + ( c.isFiring ? ", firing a " + c.atkMat.renderer.material.name + " " + ( c.atkObj.transform.localScale.x / c.scaleMultiplier ).ToString( "0.00" ) + " long" : "" ) );
 			}
 			if( monster ) {
 				lines.Add( o.name + " at " + At( o ) + ", health " + monster.health );
 			}
-			if( o.GetComponent<PowerUp>() || o.GetComponent<Projectile>() ) {
+			if( o.GetComponent<PowerUp>() || o.GetComponent<Projectile>() || o.name.EndsWith( "(Clone)" ) ) {
 				lines.Add( o.name + " at " + At( o ) );
 			}
 			if( o.GetComponent<screenButton>() ) {

@@ -40,6 +40,8 @@ public class Character : MonoBehaviour {
 	private GameObject endParticle;
 
 	float matOffset = 0;
+	// The attack whose material and particles the beam shows.
+	c_Attacks beamAttack;
 
 	public AudioSource hitSound;
 	public AudioSource laserSound;
@@ -120,6 +122,8 @@ public class Character : MonoBehaviour {
 
 		public void Start() {
 			animator = parent.GetComponent<Animator>();
+			// The body starts facing right (rotation y 0), and so does the beam.
+			dir = 1;
 		}
 
 		/// <summary>
@@ -264,6 +268,18 @@ public class Character : MonoBehaviour {
 	}
 
 	/// <summary>
+	/// The beam's particles are objects of their own, so they go with the player.
+	/// </summary>
+	void OnDestroy() {
+		if( startParticle ) {
+			Destroy( startParticle );
+		}
+		if( endParticle ) {
+			Destroy( endParticle );
+		}
+	}
+
+	/// <summary>
 	/// Reached through SendMessage from PowerUp. The caps of 2 ammo and 3 lives match the checks in
 	/// PowerUp.
 	/// </summary>
@@ -304,9 +320,19 @@ public class Character : MonoBehaviour {
 				laserSound.loop = true;
 				laserSound.Play();
 			}
+			// Switching mood while firing takes the beam down, so that it comes back below in the
+			// new mood's material and particles.
+			if( atkObj.activeSelf && beamAttack != currentAttack ) {
+				atkObj.SetActive( false );
+				Destroy( startParticle );
+				Destroy( endParticle );
+				startParticle = null;
+				endParticle = null;
+			}
 			if( !atkObj.activeSelf ) {
 				atkObj.SetActive( true );
 				atkMat.renderer.material = currentAttack.mat;
+				beamAttack = currentAttack;
 				// The texture offset advances only on the frame the beam is activated, not on
 				// every frame.
 				matOffset += Time.deltaTime * 40;
@@ -325,7 +351,7 @@ public class Character : MonoBehaviour {
 			Ammo -= Time.deltaTime * 3;
 			Vector3 beamOffset = new Vector3( atkOffset.x * controller.dir, atkOffset.y, atkOffset.z );
 			// The ray uses transform.right, which follows the 180° Y flip, while the offsets use
-			// controller.dir. dir starts at 0 until A or D is pressed.
+			// controller.dir. dir starts at 1, the body's first facing.
 			RaycastHit2D hit = Physics2D.Raycast( transform.position + beamOffset, transform.right, AttackDist, AtkMask );
 			// Default end point is the full AttackDist when nothing is hit. Example: dir -1,
 			// offset x 0.2, AttackDist 1 puts it at x − 1.2.

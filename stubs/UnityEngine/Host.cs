@@ -28,7 +28,7 @@ namespace UnityEngine {
 
 		/// <summary>
 		/// One frame of Time.deltaTime with these keys held: Start, Update, the physics step, the
-		/// destroys, then a pending LoadLevel.
+		/// destroys with their OnDestroy, then a pending LoadLevel.
 		/// </summary>
 		public static void Frame( params KeyCode[] keys ) {
 			last = held;
@@ -45,9 +45,14 @@ namespace UnityEngine {
 				}
 			}
 			Step();
-			foreach( Object o in doomed ) {
-				o.destroyed = true;
-				objects.Remove( o as GameObject );
+			for( int i = 0; i < doomed.Count; i++ ) {
+				if( doomed[i] is GameObject g && !g.destroyed ) {
+					foreach( MonoBehaviour b in g.components.OfType<MonoBehaviour>() ) {
+						b.Call( "OnDestroy" );
+					}
+				}
+				doomed[i].destroyed = true;
+				objects.Remove( doomed[i] as GameObject );
 			}
 			doomed.Clear();
 			if( pending != null ) {
