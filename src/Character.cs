@@ -131,9 +131,9 @@ public class Character : MonoBehaviour {
 		/// still count as ground.
 		/// </summary>
 		public bool CheckGround() {
-			RaycastHit2D hitLeft = Physics2D.Raycast( parent.transform.position, -Vector2.up, rayDist, mask );
-			RaycastHit2D hitMiddle = Physics2D.Raycast( parent.transform.position + new Vector3( 0.18f, 0, 0 ), -Vector2.up, rayDist, mask );
-			RaycastHit2D hitRight = Physics2D.Raycast( parent.transform.position + new Vector3( -0.18f, 0, 0 ), -Vector2.up, rayDist, mask );
+			RaycastHit2D hitMiddle = Physics2D.Raycast( parent.transform.position, -Vector2.up, rayDist, mask );
+			RaycastHit2D hitRight = Physics2D.Raycast( parent.transform.position + new Vector3( 0.18f, 0, 0 ), -Vector2.up, rayDist, mask );
+			RaycastHit2D hitLeft = Physics2D.Raycast( parent.transform.position + new Vector3( -0.18f, 0, 0 ), -Vector2.up, rayDist, mask );
 
 			if (hitLeft.collider || hitMiddle.collider || hitRight.collider ) {
 				return true;
