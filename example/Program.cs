@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// The start: builds the menu and the level as their scenes would, on the engine stand-in, and plays
+/// The example: builds the menu and the level as their scenes would, on the engine stand-in, and plays
 /// them from commands typed on standard input.
 /// </summary>
 public static class Program {

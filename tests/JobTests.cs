@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test a job of ../shared/JOBS.md, then the rules it rests on, each played on the example's
+/// One test for each thing the game does, then the rules it rests on, each played on the example's
 /// level with its commands, as a player would.
 /// </summary>
 public class JobTests {
