@@ -4,8 +4,8 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// The example: builds the menu and the level as their scenes would, on the engine stand-in, and plays
-/// them from commands typed on standard input.
+/// The example: builds the menu and the level as their scenes would, on the engine stand-in, and
+/// plays them from commands typed on standard input.
 /// </summary>
 public static class Program {
 	public const string menuName = "Menu";
